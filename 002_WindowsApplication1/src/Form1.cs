@@ -106,8 +106,7 @@ namespace WindowsApplication1
                 FormFields oFormFields = null;
                 FormField oFormField = null;
 
-                Type oType = Type.GetTypeFromProgID("easyPDF.PDFDocument.6");
-                oDocument = (PDFDocument)Activator.CreateInstance(oType);
+                oDocument = new PDFDocument();
 
                 sText += "Form fields info:\r\n";
 

@@ -1,7 +1,8 @@
 /*
  * Small Windows Forms tool: each button handler collects file paths through standard file dialogs
- * and passes them to a worker method. Each worker creates a new easyPDF PDFProcessor COM object
- * from its ProgID and makes one call: merge, rotate or read document info. Handlers share no
+ * and passes them to a worker method. Each worker creates a new easyPDF PDFProcessor object
+ * directly (Mono has no ProgID activation) and makes one call: merge, rotate or read document
+ * info. Handlers share no
  * state; each click builds its own dialogs and processor object. Every worker catches COMException
  * and reports the message with its HRESULT error code.
  */
@@ -167,11 +168,7 @@ namespace PDFProcessorTest
 		{
 			try
 			{
-				Type objClassType;
-				objClassType = Type.GetTypeFromProgID(
-					"easyPDF.PDFProcessor.6");
-
-				PDFProcessor objPDFProcessor = (PDFProcessor)Activator.CreateInstance(objClassType);
+				PDFProcessor objPDFProcessor = new PDFProcessor();
 
 				//merge the files two at a time into the output file
 				String infile = files[0];
@@ -232,10 +229,7 @@ namespace PDFProcessorTest
 		{
 			try
 			{
-				Type objClassType;
-				objClassType = Type.GetTypeFromProgID(
-					"easyPDF.PDFProcessor.6");
-				PDFProcessor objPDFProcessor = (PDFProcessor)Activator.CreateInstance(objClassType);
+				PDFProcessor objPDFProcessor = new PDFProcessor();
 
 				//apply rotation
 				//this statement will rotate the first page of the infile to the right
@@ -267,9 +261,7 @@ namespace PDFProcessorTest
 		{
 			try
 			{
-				Type objClassType;
-				objClassType = Type.GetTypeFromProgID("easyPDF.PDFProcessor.6");
-				PDFProcessor objPDFProcessor = (PDFProcessor)Activator.CreateInstance(objClassType);
+				PDFProcessor objPDFProcessor = new PDFProcessor();
 
 				// The six values must be initialised because they are passed by ref.
 				// GetDocumentInfo overwrites them with the file's metadata.
