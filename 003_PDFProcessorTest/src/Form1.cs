@@ -1,8 +1,7 @@
 /*
  * Small Windows Forms tool: each button handler collects file paths through standard file dialogs
  * and passes them to a worker method. Each worker creates a new easyPDF PDFProcessor object
- * directly (Mono has no ProgID activation) and makes one call: merge, rotate or read document
- * info. Handlers share no
+ * directly and makes one call: merge, rotate or read document info. Handlers share no
  * state; each click builds its own dialogs and processor object. Every worker catches COMException
  * and reports the message with its HRESULT error code.
  */
