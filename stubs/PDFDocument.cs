@@ -6,6 +6,7 @@
  */
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Runtime.InteropServices;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.IO;
@@ -142,7 +143,7 @@ namespace BCL.easyPDF6.Interop.EasyPDFDocument
 
 		public string Value
 		{
-			get { return Values().Count > 0 ? Values()[0] : ""; }
+			get { return Values().FirstOrDefault() ?? ""; }
 		}
 	}
 
@@ -208,7 +209,11 @@ namespace BCL.easyPDF6.Interop.EasyPDFDocument
 		// The value when it names none of the items.
 		public string CustomValue
 		{
-			get { return Values().Count > 0 && !Items().Contains(Values()[0]) ? Values()[0] : ""; }
+			get
+			{
+				string sValue = Values().FirstOrDefault() ?? "";
+				return Items().Contains(sValue) ? "" : sValue;
+			}
 		}
 	}
 
