@@ -170,9 +170,7 @@ namespace BCL.easyPDF6.Interop.EasyPDFDocument
 			List<string> oItems = new List<string>();
 			PdfArray oOptions = Get(oField, "/Opt") as PdfArray;
 			for (int i = 0; oOptions != null && i < oOptions.Elements.Count; i++)
-			{
 				oItems.Add(oOptions.Elements[i] is PdfArray oPair ? oPair.Elements.GetString(0) : oOptions.Elements.GetString(i));
-			}
 			return oItems;
 		}
 	}
