@@ -1,8 +1,8 @@
 /*
- * Stand-in for the PDF document COM component that 002 imports (absent on this machine, and Mono
- * has no COM). Open reads the document's AcroForm with PDFsharp and lists its terminal fields with
- * their full names; kind and flags come from /FT and /Ff, values from /V, items from /Opt or from
- * the on-states of a button's widgets. A failing Open throws COMException.
+ * Stand-in for the PDF document COM component that WindowsApplication1 imports (absent on this
+ * machine, and Mono has no COM). Open reads the document's AcroForm with PDFsharp and lists its
+ * terminal fields with their full names; kind and flags come from /FT and /Ff, values from /V,
+ * items from /Opt or from the on-states of a button's widgets. A failing Open throws COMException.
  */
 using System;
 using System.Collections.Generic;

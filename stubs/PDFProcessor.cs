@@ -1,7 +1,7 @@
 /*
- * Stand-in for the PDF processor COM component that 003 imports (absent on this machine, and Mono
- * has no COM). It does the work for real with PDFsharp; any failure becomes a COMException that
- * carries the message and an HRESULT, as the component reports its errors.
+ * Stand-in for the PDF processor COM component that PDFProcessorTest imports (absent on this
+ * machine, and Mono has no COM). It does the work for real with PDFsharp; any failure becomes a
+ * COMException that carries the message and an HRESULT, as the component reports its errors.
  */
 using System;
 using System.IO;

@@ -1,8 +1,9 @@
 /*
- * Stand-in for the PDF printer COM component that 001 imports (absent on this machine, and Mono
- * has no COM). A printer is a device, so the rendering is handed to LibreOffice (soffice, started
- * headless for each job); PDFsharp counts the pages. Every PrintJobMonitor that the process has
- * made is told of each job: init, start, each page (0-based), update and end with its error code.
+ * Stand-in for the PDF printer COM component that EasyPDFPrinterTest imports (absent on this
+ * machine, and Mono has no COM). A printer is a device, so the rendering is handed to LibreOffice
+ * (soffice, started headless for each job); PDFsharp counts the pages. Every PrintJobMonitor that
+ * the process has made is told of each job: init, start, each page (0-based), update and end with
+ * its error code.
  */
 using System;
 using System.Collections.Generic;
