@@ -79,7 +79,7 @@ namespace EasyPDFPrinterTest
 			this.HtmlToPdfButton.Size = new System.Drawing.Size(112, 32);
 			this.HtmlToPdfButton.TabIndex = 2;
 			this.HtmlToPdfButton.Text = "HTML to PDF";
-			this.HtmlToPdfButton.Click += new System.EventHandler(this.HtmlTopdfButton_Click);
+			this.HtmlToPdfButton.Click += new System.EventHandler(this.HtmlToPdfButton_Click);
 			// 
 			// EasyPDFTest
 			// 
@@ -180,7 +180,7 @@ namespace EasyPDFPrinterTest
 			return 0;
 		}
 
-		private void HtmlTopdfButton_Click(object sender, System.EventArgs e)
+		private void HtmlToPdfButton_Click(object sender, System.EventArgs e)
 		{
 			Printer.Enabled = false;
 			HtmlToPdfButton.Enabled = false;
